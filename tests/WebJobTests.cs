@@ -1,0 +1,82 @@
+using System;
+using System.IO;
+using System.Runtime.InteropServices;
+using System.Security.Principal;
+using System.Web;
+using System.Web.Security;
+using Example;
+using VelraTra;
+using Xunit;
+
+namespace VelraTra.Tests
+{
+    /// <summary>
+    /// J10 and J13: JSON to the response, and the sign-in cookie, in a request made for the test.
+    /// </summary>
+    public class WebJobTests
+    {
+        private readonly StringWriter output = new StringWriter();
+
+        public WebJobTests()
+        {
+            // the hosting data and the request that ASP.NET's host would give: the host's part
+            AppDomain domain = AppDomain.CurrentDomain;
+            domain.SetData(".appPath", Directory.GetCurrentDirectory());
+            domain.SetData(".appVPath", "/");
+            domain.SetData(".hostingVirtualPath", "/");
+            domain.SetData(".hostingInstallDir", RuntimeEnvironment.GetRuntimeDirectory());
+            domain.SetData(".:!MonoAspNetHostedApp!:.", "yes");
+            HttpContext.Current = new HttpContext(new System.Web.Hosting.SimpleWorkerRequest("api", "", output));
+        }
+
+        private string Written()
+        {
+            HttpContext.Current.Response.Flush();
+            return output.ToString();
+        }
+
+        [Fact]
+        public void RenderWriteWritesJsonAndDeserializeUrlDecodes()
+        {
+            BusinessLayer<ShopContext> shop = new BusinessLayer<ShopContext>();
+
+            HttpResponse response = HttpContext.Current.Response;
+
+            Category tea = shop.Deserialize<Category>("%7B%22Id%22%3A1%2C%22Name%22%3A%22Tea%22%7D");
+            shop.RenderWrite(tea);
+            Assert.Equal("application/json", response.ContentType);
+            response.ContentType = "text/plain";
+            new UILayer<ShopContext>().RenderWrite(shop.GetValue(tea, "Name"));
+            Assert.Equal("application/json", response.ContentType);
+            shop.Dispose();
+
+            Assert.Equal("{\"Id\":1,\"Name\":\"Tea\",\"ParentId\":null,\"Locked\":null}\"Tea\"", Written());
+        }
+
+        [Fact]
+        public void SetAuthCookieThenGetTicketGivesTheUserAndTheRole()
+        {
+            Extension.SetAuthCookie("ann", (int?)3, false);
+
+            // on the next request the forms module sets the user from the cookie
+            HttpCookie cookie = HttpContext.Current.Response.Cookies[FormsAuthentication.FormsCookieName];
+            FormsIdentity identity = new FormsIdentity(FormsAuthentication.Decrypt(cookie.Value));
+            HttpContext.Current.User = new GenericPrincipal(identity, new string[0]);
+
+            FormsAuthenticationTicket ticket = Extension.GetTicket();
+            Assert.Equal("ann", ticket.Name);
+            Assert.Equal("3", ticket.UserData);
+        }
+
+        [Fact]
+        public void GetTicketWithNoUserIsNullAndLogoutExpiresTheCookie()
+        {
+            Assert.Null(Extension.GetTicket());
+
+            Extension.Logout();
+
+            Assert.Contains(FormsAuthentication.FormsCookieName, HttpContext.Current.Response.Cookies.AllKeys);
+            Assert.True(HttpContext.Current.Response.Cookies[FormsAuthentication.FormsCookieName].Expires < DateTime.Now);
+        }
+    }
+}
