@@ -52,6 +52,7 @@ namespace VelraTra.Tests
             Assert.Equal(3, shop.List<Category>().Count());
             Assert.Equal(new object[] { "Tea" }, shop.List<Category>(2, 1, c => c.ParentId == null, c => c.Name, c => c.Name));
             Assert.Equal(new object[] { "Coffee", "Green", "Tea" }, shop.List<Category>(null, null, null, c => c.Name, c => c.Name));
+            Assert.Equal(new object[] { "Green", "Coffee" }, shop.List<Category>(1, 2, null, c => -c.Id, c => c.Name));
             Assert.Same(green, shop.List<Category>(1, 5, c => c.ParentId == tea.Id, null, null).Single());
             Assert.Equal("Green", shop.Get<Category>(c => c.ParentId == tea.Id).Name);
             Assert.Equal("Tea", shop.Get<Category>(c => c.Id == tea.Id, c => c.Name));
