@@ -3,6 +3,7 @@ using System.IO;
 using System.Runtime.InteropServices;
 using System.Security.Principal;
 using System.Web;
+using System.Web.Hosting;
 using System.Web.Security;
 using Example;
 using VelraTra;
@@ -26,7 +27,7 @@ namespace VelraTra.Tests
             domain.SetData(".hostingVirtualPath", "/");
             domain.SetData(".hostingInstallDir", RuntimeEnvironment.GetRuntimeDirectory());
             domain.SetData(".:!MonoAspNetHostedApp!:.", "yes");
-            HttpContext.Current = new HttpContext(new System.Web.Hosting.SimpleWorkerRequest("api", "", output));
+            HttpContext.Current = new HttpContext(new SimpleWorkerRequest("api", "", output));
         }
 
         private string Written()
