@@ -418,13 +418,16 @@ namespace VelraTra
             if (predicate != null)
                 query = query.Where(predicate);
 
-            // a value-typed key comes boxed (Convert to object): order by the key in its own type
-            UnaryExpression boxed = sort != null ? sort.Body as UnaryExpression : null;
-            if (boxed != null && boxed.NodeType == ExpressionType.Convert)
-                query = query.Provider.CreateQuery<T>(Expression.Call(typeof(Queryable), "OrderBy", new[] { typeof(T), boxed.Operand.Type },
-                    query.Expression, Expression.Quote(Expression.Lambda(boxed.Operand, sort.Parameters))));
-            else if (sort != null)
-                query = query.OrderBy(sort);
+            if (sort != null)
+            {
+                // a value-typed key comes boxed (Convert to object): order by the key in its own type
+                UnaryExpression boxed = sort.Body as UnaryExpression;
+                if (boxed != null && boxed.NodeType == ExpressionType.Convert)
+                    query = query.Provider.CreateQuery<T>(Expression.Call(typeof(Queryable), "OrderBy", new[] { typeof(T), boxed.Operand.Type },
+                        query.Expression, Expression.Quote(Expression.Lambda(boxed.Operand, sort.Parameters))));
+                else
+                    query = query.OrderBy(sort);
+            }
 
             if (page != null && pageSize != null)
                 query = query.Skip((page.Value - 1) * pageSize.Value).Take(pageSize.Value);
