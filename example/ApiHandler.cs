@@ -48,7 +48,8 @@ namespace Example
                         ui.Dispose();
                         break;
                     case "save":
-                        shop.RenderWrite(shop.InsertOrUpdate<Category>(data));
+                        // the library takes the JSON url-encoded, as a page's script sends it: encode what the request decoded
+                        shop.RenderWrite(shop.InsertOrUpdate<Category>(HttpUtility.UrlEncode(data)));
                         break;
                     case "rename":
                         shop.RenderWrite(shop.Update<Category>(id, "Name", request["name"]));
@@ -66,7 +67,7 @@ namespace Example
                         shop.RenderWrite(shop.List<CategoryTag>(null, null, t => t.CategoryId == id, t => t.TagId, t => t.TagId));
                         break;
                     case "move":
-                        shop.RenderWrite(shop.InsertOrUpdateRecursive(shop.Deserialize<Category>(data), "ParentId"));
+                        shop.RenderWrite(shop.InsertOrUpdateRecursive(shop.Deserialize<Category>(HttpUtility.UrlEncode(data)), "ParentId"));
                         break;
                     case "prune":
                         shop.DeleteRecursive<Category>(data, "ParentId");
@@ -79,7 +80,11 @@ namespace Example
                         shop.RenderWrite(shop.RenderArray<Category>("Id", "Name", "ParentId", ids));
                         break;
                     case "login":
-                        Extension.SetAuthCookie(request["user"], request["role"], request["remember"] == "true");
+                        // only an account of web.config's forms credentials, with its password
+                        if (FormsAuthentication.Authenticate(request["user"], request["password"]))
+                            Extension.SetAuthCookie(request["user"], string.Empty, request["remember"] == "true");
+                        else
+                            context.Response.StatusCode = 403;
                         break;
                     case "whoami":
                         FormsAuthenticationTicket ticket = Extension.GetTicket();

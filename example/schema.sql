@@ -8,5 +8,6 @@ CREATE TABLE Category (
 CREATE TABLE CategoryTag (
     Id INTEGER PRIMARY KEY AUTOINCREMENT,
     CategoryId INT NOT NULL,
-    TagId INT NOT NULL
+    TagId INT NOT NULL,
+    UNIQUE (CategoryId, TagId)
 );

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Web;
 using Example;
 using VelraTra;
 using Xunit;
@@ -79,6 +80,11 @@ namespace VelraTra.Tests
             Category coffee = shop.InsertOrUpdate<Category>("%7B%22Name%22%3A%22Coffee%22%7D");
             shop.Update<Category>(coffee.Id, "Name", "Espresso");
             Assert.Equal(new[] { "Black tea", "Espresso" }, Rows().Select(c => c.Name));
+
+            // the example's save, with the JSON as a form sends it
+            HttpContext.Current = WebJobTests.Request("do=save&data=" + HttpUtility.UrlEncode("{\"Name\":\"C++\"}"), new StringWriter());
+            new ApiHandler().ProcessRequest(HttpContext.Current);
+            Assert.Equal("C++", Rows().Last().Name);
         }
 
         [Fact]
@@ -116,6 +122,10 @@ namespace VelraTra.Tests
                 .OrderBy(t => t.CategoryId).ThenBy(t => t.TagId).ToList()
                 .Select(t => t.CategoryId + ":" + t.TagId);
             Assert.Equal(new[] { "7:2", "7:5", "8:3" }, links);
+
+            // an insert that fails, on a tag twice, keeps the old rows
+            Assert.ThrowsAny<Exception>(() => shop.InsertAllInOne<CategoryTag>(new List<object> { 4, 4 }, "TagId", "CategoryId", 8));
+            Assert.Equal(3, new BusinessLayer<ShopContext>().List<CategoryTag>().Single(t => t.CategoryId == 8).TagId);
         }
 
         [Fact]
@@ -149,11 +159,11 @@ namespace VelraTra.Tests
         [Fact]
         public void TreeReverseLinksRootFirst()
         {
-            Category leaf = Save("Leaf", Save("Child", Save("Root", null)));
+            Category leaf = Save("Leaf", Save("Child", Save("Tea & Coffee", null)));
 
-            string path = shop.TreeReverse<Category>(leaf.Id, "ParentId", "Name", "get?id=", " / ");
+            string path = shop.TreeReverse<Category>(leaf.Id, "ParentId", "Name", "api?do=get&id=", " / ");
 
-            Assert.Equal("<a href=get?id=1>Root</a> / <a href=get?id=2>Child</a> / <a href=get?id=3>Leaf</a>", path);
+            Assert.Equal("<a href=\"api?do=get&amp;id=1\">Tea &amp; Coffee</a> / <a href=\"api?do=get&amp;id=2\">Child</a> / <a href=\"api?do=get&amp;id=3\">Leaf</a>", path);
         }
 
         [Fact]

@@ -20,14 +20,21 @@ namespace VelraTra.Tests
 
         public WebJobTests()
         {
-            // the hosting data and the request that ASP.NET's host would give: the host's part
+            HttpContext.Current = Request("", output);
+        }
+
+        /// <summary>
+        /// The hosting data and a request to api that ASP.NET's host would give: the host's part.
+        /// </summary>
+        internal static HttpContext Request(string query, TextWriter output)
+        {
             AppDomain domain = AppDomain.CurrentDomain;
             domain.SetData(".appPath", Directory.GetCurrentDirectory());
             domain.SetData(".appVPath", "/");
             domain.SetData(".hostingVirtualPath", "/");
             domain.SetData(".hostingInstallDir", RuntimeEnvironment.GetRuntimeDirectory());
             domain.SetData(".:!MonoAspNetHostedApp!:.", "yes");
-            HttpContext.Current = new HttpContext(new SimpleWorkerRequest("api", "", output));
+            return new HttpContext(new SimpleWorkerRequest("api", query, output));
         }
 
         private string Written()
@@ -67,6 +74,15 @@ namespace VelraTra.Tests
             FormsAuthenticationTicket ticket = Extension.GetTicket();
             Assert.Equal("ann", ticket.Name);
             Assert.Equal("3", ticket.UserData);
+
+            // the example's login signs in only with the account's password
+            HttpContext wrong = Request("do=login&user=ann&password=black-tea", output);
+            new ApiHandler().ProcessRequest(wrong);
+            Assert.Equal(403, wrong.Response.StatusCode);
+            Assert.DoesNotContain(FormsAuthentication.FormsCookieName, wrong.Response.Cookies.AllKeys);
+            HttpContext.Current = Request("do=login&user=ann&password=green-tea", output);
+            new ApiHandler().ProcessRequest(HttpContext.Current);
+            Assert.Contains(FormsAuthentication.FormsCookieName, HttpContext.Current.Response.Cookies.AllKeys);
         }
 
         [Fact]

@@ -304,10 +304,11 @@ namespace VelraTra
             //lap qua tung phan tu
             foreach (var item in dic)
             {
+                // the link and the title encoded as HTML, the link in quotes
                 if (item.Equals(dic.Last()))
-                    return_val += "" + "<a href=" + url + item.Key + ">" + item.Value + "</a>";
+                    return_val += "" + "<a href=\"" + HttpUtility.HtmlAttributeEncode(url + item.Key) + "\">" + HttpUtility.HtmlEncode(item.Value) + "</a>";
                 else
-                    return_val += "" + "<a href=" + url + item.Key + ">" + item.Value + "</a>" + prefix;
+                    return_val += "" + "<a href=\"" + HttpUtility.HtmlAttributeEncode(url + item.Key) + "\">" + HttpUtility.HtmlEncode(item.Value) + "</a>" + prefix;
 
             }
             //tra ve ket qua

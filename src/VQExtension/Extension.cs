@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using System.Configuration;
 using System.Security.Cryptography;
 using System.Web.Security;
 using System.Web;
@@ -22,7 +23,8 @@ namespace VelraTra
             byte[] keyArray;
             byte[] toEncryptArray = UTF8Encoding.UTF8.GetBytes(toEncrypt);
 
-            string key = "ENCRYPTION_KEY_PLACEHOLDER";
+            // the key is the application's setting EncryptionKey
+            string key = ConfigurationManager.AppSettings["EncryptionKey"];
 
             if (useHashing)
             {
@@ -59,7 +61,8 @@ namespace VelraTra
 
             byte[] toEncryptArray = Convert.FromBase64String(cipherString);
 
-            string key = "ENCRYPTION_KEY_PLACEHOLDER";
+            // the key is the application's setting EncryptionKey
+            string key = ConfigurationManager.AppSettings["EncryptionKey"];
 
             if (useHashing)
             {

@@ -266,27 +266,41 @@ namespace VelraTra
         public void InsertAllInOne<T>(List<object> valueFirst, string propertyNameFirst, string propertyNameSecond, object valueSecond)
             where T : class, new()
         {
-            List<T> old_list = this.GetList<T>(propertyNameSecond, valueSecond);
-            if (old_list != null)
+            // delete the old rows and insert the new ones in one transaction: a failed insert keeps the old rows
+            context.Connection.Open();
+            context.Transaction = context.Connection.BeginTransaction();
+            try
             {
-                context.Refresh(RefreshMode.KeepCurrentValues, old_list);
-                context.GetTable<T>().DeleteAllOnSubmit(old_list);
-                context.SubmitChanges();
-            }
-
-
-            if (valueFirst != null)
-            {
-                List<T> new_list = new List<T>();
-                foreach (var item in valueFirst)
+                List<T> old_list = this.GetList<T>(propertyNameSecond, valueSecond);
+                if (old_list != null)
                 {
-                    T temp = new T();
-                    temp = this.SetValue(temp, propertyNameFirst, item);
-                    temp = this.SetValue(temp, propertyNameSecond, valueSecond);
-                    new_list.Add(temp);
+                    context.Refresh(RefreshMode.KeepCurrentValues, old_list);
+                    context.GetTable<T>().DeleteAllOnSubmit(old_list);
+                    context.SubmitChanges();
                 }
-                context.GetTable<T>().InsertAllOnSubmit(new_list);
-                context.SubmitChanges();
+
+
+                if (valueFirst != null)
+                {
+                    List<T> new_list = new List<T>();
+                    foreach (var item in valueFirst)
+                    {
+                        T temp = new T();
+                        temp = this.SetValue(temp, propertyNameFirst, item);
+                        temp = this.SetValue(temp, propertyNameSecond, valueSecond);
+                        new_list.Add(temp);
+                    }
+                    context.GetTable<T>().InsertAllOnSubmit(new_list);
+                    context.SubmitChanges();
+                }
+                context.Transaction.Commit();
+            }
+            finally
+            {
+                // a transaction not committed is rolled back
+                context.Transaction.Dispose();
+                context.Transaction = null;
+                context.Connection.Close();
             }
         }
 
