@@ -10,7 +10,7 @@ using Xunit;
 namespace VelraTra.Tests
 {
     /// <summary>
-    /// J1-J9: the data jobs through BusinessLayer, each on a fresh SQLite file made from the example's schema.
+    /// The data jobs through BusinessLayer, each on a fresh SQLite file made from the example's schema.
     /// </summary>
     public class DataJobTests
     {

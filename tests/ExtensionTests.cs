@@ -5,7 +5,7 @@ using Xunit;
 namespace VelraTra.Tests
 {
     /// <summary>
-    /// J12: encryption helpers.
+    /// Encryption helpers.
     /// </summary>
     public class ExtensionTests
     {

@@ -7,7 +7,7 @@ using Xunit;
 namespace VelraTra.Tests
 {
     /// <summary>
-    /// J11: predicates built by field name, compiled and run on plain objects.
+    /// Predicates built by field name, compiled and run on plain objects.
     /// </summary>
     public class PredicateBuilderTests
     {

@@ -12,7 +12,7 @@ using Xunit;
 namespace VelraTra.Tests
 {
     /// <summary>
-    /// J10 and J13: JSON to the response, and the sign-in cookie, in a request made for the test.
+    /// JSON to the response, and the sign-in cookie, in a request made for the test.
     /// </summary>
     public class WebJobTests
     {
