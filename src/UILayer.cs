@@ -10,17 +10,17 @@ using System.Web.Script.Serialization;
 
 namespace VelraTra
 {
-    public class UILayer<TContext> : DataLayer<TContext> where TContext : System.Data.Linq.DataContext, new()
+    public class UILayer<TContext> : DataLayer<TContext> where TContext : DataContext, new()
     {
         private TContext context = new TContext();
         
         public void RenderWrite(object obj)
         {
-            System.Web.HttpContext context = System.Web.HttpContext.Current;            
+            HttpContext httpContext = HttpContext.Current;
             JavaScriptSerializer json = new JavaScriptSerializer();
             string jsonStr = json.Serialize(obj);
-            context.Response.ContentType = "application/json";
-            context.Response.Write(jsonStr);
+            httpContext.Response.ContentType = "application/json";
+            httpContext.Response.Write(jsonStr);
         }
 
         public object GetValue(object obj, string attributeName)
