@@ -152,9 +152,9 @@ namespace VelraTra
             where T : class
         {
             //tạo mới 1 thuộc tính kiểu type
-            Type _item = typeof(T);
+            Type itemType = typeof(T);
             //lấy ra giá trị trường theo tên
-            PropertyInfo keyProperty = _item.GetProperty(propertyName);
+            PropertyInfo keyProperty = itemType.GetProperty(propertyName);
             //thiết lập giá trị trường
             keyProperty.SetValue(item, propertyValue, null);
 
