@@ -41,8 +41,6 @@ namespace VelraTra
             //lay ra yeu cau hien tai
             HttpContext httpContext = HttpContext.Current;
 
-            //ép kiểu json format 
-            JavaScriptSerializer serializer = new JavaScriptSerializer();
             //serializer
             string jsonString = serializer.Serialize(obj);
 
