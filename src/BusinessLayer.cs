@@ -304,9 +304,9 @@ namespace VelraTra
             {
                 // the link and the title encoded as HTML, the link in quotes
                 if (item.Equals(dic.Last()))
-                    return_val += "" + "<a href=\"" + HttpUtility.HtmlAttributeEncode(url + item.Key) + "\">" + HttpUtility.HtmlEncode(item.Value) + "</a>";
+                    return_val += "<a href=\"" + HttpUtility.HtmlAttributeEncode(url + item.Key) + "\">" + HttpUtility.HtmlEncode(item.Value) + "</a>";
                 else
-                    return_val += "" + "<a href=\"" + HttpUtility.HtmlAttributeEncode(url + item.Key) + "\">" + HttpUtility.HtmlEncode(item.Value) + "</a>" + prefix;
+                    return_val += "<a href=\"" + HttpUtility.HtmlAttributeEncode(url + item.Key) + "\">" + HttpUtility.HtmlEncode(item.Value) + "</a>" + prefix;
 
             }
             //tra ve ket qua
