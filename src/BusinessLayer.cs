@@ -160,7 +160,7 @@ namespace VelraTra
                 //khai bao bien id,name,check
                 object objId = null;
                 object objName = null;
-                object objProject = null;
+                object objParent = null;
                 bool check = false;
 
                 //lay field id
@@ -191,16 +191,16 @@ namespace VelraTra
                 //lấy ra giá trị
                 objName = propertyName.GetValue(item, null);
 
-                //lấy ten project
+                //lấy giá trị parent
                 if (fieldParent != null)
                 {
-                    PropertyInfo propertyProject = item.GetType().GetProperty(fieldParent);
-                    objProject = propertyProject.GetValue(item, null);
+                    PropertyInfo propertyParent = item.GetType().GetProperty(fieldParent);
+                    objParent = propertyParent.GetValue(item, null);
                 }
                 // Add key => value
                 dicItem.Add("id", objId);
                 dicItem.Add("title", objName);
-                dicItem.Add("parent", objProject);
+                dicItem.Add("parent", objParent);
                 dicItem.Add("check", check);
 
                 //add id
@@ -243,7 +243,7 @@ namespace VelraTra
                 //khai bao bien id,name,check
                 object objId = null;
                 object objName = null;
-                object objProject = null;
+                object objParent = null;
                 bool check = false;
 
                 //lay field id
@@ -256,11 +256,11 @@ namespace VelraTra
                 //lấy ra giá trị
                 objName = propertyName.GetValue(item, null);
 
-                //lấy ten project
+                //lấy giá trị parent
                 if (fieldParent != null)
                 {
-                    PropertyInfo propertyProject = item.GetType().GetProperty(fieldParent);
-                    objProject = propertyProject.GetValue(item, null);
+                    PropertyInfo propertyParent = item.GetType().GetProperty(fieldParent);
+                    objParent = propertyParent.GetValue(item, null);
                 }
 
                 // Comparing it with array
@@ -270,7 +270,7 @@ namespace VelraTra
                 // Add key => value
                 dicItem.Add("id", objId);
                 dicItem.Add("title", objName);
-                dicItem.Add("parent", objProject);
+                dicItem.Add("parent", objParent);
                 dicItem.Add("check", check);
 
                 //add id
