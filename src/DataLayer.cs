@@ -496,18 +496,18 @@ namespace VelraTra
 
             //neu ton tai
             object parentValue = null;
-            object commonValue = null;
+            object newParentValue = null;
             T obj = Get<T>(keyName, keyValue);
             if (obj != null)
             {
-                // Lay common id
+                // Lay parent id cu va moi
                 parentValue = GetValue<T>(obj, parentName);
-                commonValue = GetValue<T>(item, parentName);
+                newParentValue = GetValue<T>(item, parentName);
                 //neu khac gia tri parent hien tai
-                if (!keyValue.Equals(commonValue))
+                if (!keyValue.Equals(newParentValue))
                 {
                     //kiểm tra nếu có tồn tài và có id khác null
-                    if (parentValue != null && !parentValue.Equals(commonValue))
+                    if (parentValue != null && !parentValue.Equals(newParentValue))
                     {
                         //lay danh sách con
                         List<T> list_child_temp = GetList<T>(parentName, keyValue);
